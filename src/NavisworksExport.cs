@@ -51,6 +51,12 @@ namespace NavisworksExport
 			}
 		}
 
+		[CommandMethod ("ExportComm", "SelectReprProfile", "SelectReprModeProfile", CommandFlags.Session | CommandFlags.Modal | CommandFlags.Redraw)]
+		public void SelectReprProfile ()
+		{
+			new ProfileSelectionDialog ().DoModal ();
+		}
+
 		[SupportedOSPlatform ("windows")]
 		private void startNavisworks (string filename)
 		{

@@ -22,7 +22,10 @@ namespace NavisworksExport
 
         public int DoModal()
         {
-            return (IDOK);
+            // Closing by Esc or the title bar returns cancel; only the OK button sets IDOK.
+            returnValue = IDCANCEL;
+            this.ShowDialog();
+            return returnValue;
         }
 
         private void buttonOK_Click(object sender, RoutedEventArgs e)

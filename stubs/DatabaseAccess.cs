@@ -43,7 +43,13 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
 			return lastProfileKey;
 		}
 
-		public void DeleteFromReprModeProfileTable (int key) => Delete (profiles, "Key", key);
+		// A deleted default profile leaves no default behind.
+		public void DeleteFromReprModeProfileTable (int key)
+		{
+			Delete (profiles, "Key", key);
+			if (defaultProfileKey == key)
+				defaultProfileKey = -1;
+		}
 
 		public void DeleteFromObjReprModesTable (int key) => Delete (objReprModes, "ProfileKey", key);
 
