@@ -3,6 +3,7 @@
 // memory for the life of the process.
 using System;
 using System.Data;
+using System.Linq;
 using Autodesk.AdvanceSteel.DrawingDBAccess;
 
 namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
@@ -76,7 +77,7 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
 
 		static void Delete (DataTable table, string column, int key)
 		{
-			foreach (DataRow row in table.Select (column + " = " + key))
+			foreach (DataRow row in table.Select ().Where (r => (int)r[column] == key))
 				row.Delete ();
 			table.AcceptChanges ();
 		}

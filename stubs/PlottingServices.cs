@@ -49,7 +49,7 @@ namespace Autodesk.AutoCAD.PlottingServices
 			foreach (DsdEntry entry in entries)
 				lines.AddRange (new[] { "[Sheet:" + entry.Title + "-" + entry.Layout + "]", "DWG=" + entry.DwgName,
 					"Layout=" + entry.Layout, "Title=" + entry.Title, "Nps=" + entry.Nps, "Has3DDWF=" + (entry.Has3DDwf ? 1 : 0) });
-			lines.AddRange (new[] { "[Target]", "Type=" + SheetType, "DWF=" + DestinationName, "[SheetSet Properties]",
+			lines.AddRange (new[] { "[Target]", "DWF=" + DestinationName, "[SheetSet Properties]",
 				"IsHomogeneous=" + (IsHomogeneous ? "TRUE" : "FALSE"), "NoOfCopies=" + NoOfCopies });
 			foreach (KeyValuePair<string, string> property in sheetSetProperties)
 				lines.Add (property.Key + "=" + property.Value);
@@ -73,8 +73,6 @@ namespace Autodesk.AutoCAD.PlottingServices
 				string key = line.Substring (0, equals), value = line.Substring (equals + 1);
 				if (sheet != null)
 					ReadSheetValue (sheet, key, value);
-				else if (key == "Type")
-					SheetType = (SheetType)Enum.Parse (typeof (SheetType), value);
 				else if (key == "DWF")
 					DestinationName = value;
 				else if (key == "IsHomogeneous")
@@ -100,15 +98,12 @@ namespace Autodesk.AutoCAD.PlottingServices
 
 	public class PlotConfig : IDisposable
 	{
-		internal PlotConfig (string name) => Name = name;
-
-		public string Name { get; }
 		public void Dispose () { }
 	}
 
 	public static class PlotConfigManager
 	{
-		public static PlotConfig SetCurrentConfig (string name) => new PlotConfig (name);
+		public static PlotConfig SetCurrentConfig (string name) => new PlotConfig ();
 	}
 
 	public class Publisher
@@ -117,8 +112,8 @@ namespace Autodesk.AutoCAD.PlottingServices
 		public void PublishExecute (DsdData data, PlotConfig config)
 		{
 			foreach (DsdEntry sheet in data.Entries)
-				File.AppendAllText (data.DestinationName, string.Format ("Sheet: DWG={0}; Layout={1}; Title={2}; Nps={3}; 3D={4}; Device={5}\n",
-					sheet.DwgName, sheet.Layout, sheet.Title, sheet.Nps, sheet.Has3DDwf ? 1 : 0, config.Name));
+				File.AppendAllText (data.DestinationName, string.Format ("Sheet: DWG={0}; Layout={1}; Title={2}; Nps={3}; 3D={4}\n",
+					sheet.DwgName, sheet.Layout, sheet.Title, sheet.Nps, sheet.Has3DDwf ? 1 : 0));
 		}
 	}
 }

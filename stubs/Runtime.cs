@@ -17,16 +17,12 @@ namespace Autodesk.AdvanceSteel.Runtime
 	{
 		public CommandMethodAttribute (string groupName, string globalName, string localName, CommandFlags flags)
 		{
-			GroupName = groupName;
 			GlobalName = globalName;
 			LocalName = localName;
-			Flags = flags;
 		}
 
-		public string GroupName { get; }
 		public string GlobalName { get; }
 		public string LocalName { get; }
-		public CommandFlags Flags { get; }
 	}
 
 	public interface IExtensionApplication

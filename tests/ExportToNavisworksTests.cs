@@ -87,7 +87,7 @@ public class ExportToNavisworksTests : IDisposable
 
 		Assert.Empty (RunExport ());
 
-		Assert.Equal (new[] { "Sheet: DWG=" + drawing.Name + "; Layout=Sheet 2; Title=Frame; Nps=2; 3D=1; Device=DWF6 ePlot.pc3" },
+		Assert.Equal (new[] { "Sheet: DWG=" + drawing.Name + "; Layout=Sheet 2; Title=Frame; Nps=2; 3D=1" },
 			File.ReadAllLines (Path.Combine (folder, "Frame.dwf")));
 		Assert.False (File.Exists (Path.Combine (folder, "Frame.dsd")));
 		Assert.Equal ((short)1, HostApplication.GetSystemVariable ("BACKGROUNDPLOT"));
