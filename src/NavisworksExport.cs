@@ -75,10 +75,13 @@ namespace NavisworksExport
                             string.Empty) as string;
 				
 				// Remove the "%1" which will be appended later
-				if (NavisworksExe.Contains ("%1")) {
-					// Only the exact suffix space, quote, %1, quote is cut, e.g. "app.exe" "%1"
-					// becomes "app.exe".
-					NavisworksExe = NavisworksExe.Remove (NavisworksExe.IndexOf (" \"%1\""));
+				if (NavisworksExe != null && NavisworksExe.Contains ("%1")) {
+					// The command is cut at the %1, quoted or not, e.g. "app.exe" "%1" and
+					// "app.exe" %1 both become "app.exe".
+					int placeholder = NavisworksExe.IndexOf ("%1");
+					if (placeholder > 0 && NavisworksExe[placeholder - 1] == '"')
+						placeholder--;
+					NavisworksExe = NavisworksExe.Remove (placeholder).TrimEnd ();
 				}
 				
 				// Shell to the executable and open the .nwd file
@@ -115,95 +118,97 @@ namespace NavisworksExport
 			
 			string filename;
 			
-			// Collects the necessary DWF info in a DSD
-			using (Transaction tr = doc.Database.TransactionManager.StartTransaction()) {
-				// Ensures that the existing active layout will bethe one being published
-				ObjectId layoutObjId = LayoutManager.Current.GetLayoutId(LayoutManager.Current.CurrentLayout);
-				Layout layout = tr.GetObject(layoutObjId, OpenMode.ForRead) as Layout;
+			try {
+				// Collects the necessary DWF info in a DSD
+				using (Transaction tr = doc.Database.TransactionManager.StartTransaction()) {
+					// Ensures that the existing active layout will bethe one being published
+					ObjectId layoutObjId = LayoutManager.Current.GetLayoutId(LayoutManager.Current.CurrentLayout);
+					Layout layout = tr.GetObject(layoutObjId, OpenMode.ForRead) as Layout;
 				
-				DsdEntryCollection collDsdEntries = new DsdEntryCollection();
-				DsdEntry dsdEntry = new DsdEntry();
+					DsdEntryCollection collDsdEntries = new DsdEntryCollection();
+					DsdEntry dsdEntry = new DsdEntry();
 				
-				if (doc.IsNamedDrawing) {
-					dsdEntry.DwgName = dwgPrefix + dwgName;
-				} else {
-					// dwgName already contains full path
-					dsdEntry.DwgName = dwgName;
-				}
-				dsdEntry.Layout = layout.LayoutName;
-				dsdEntry.Title = Path.GetFileNameWithoutExtension(dwgName);
-				// The sheet number is the layout's tab order.
-				dsdEntry.Nps = layout.TabOrder.ToString();
-				collDsdEntries.Add(dsdEntry);
+					if (doc.IsNamedDrawing) {
+						dsdEntry.DwgName = dwgPrefix + dwgName;
+					} else {
+						// dwgName already contains full path
+						dsdEntry.DwgName = dwgName;
+					}
+					dsdEntry.Layout = layout.LayoutName;
+					dsdEntry.Title = Path.GetFileNameWithoutExtension(dwgName);
+					// The sheet number is the layout's tab order.
+					dsdEntry.Nps = layout.TabOrder.ToString();
+					collDsdEntries.Add(dsdEntry);
 				
-				// The extension is stripped once, so the .dwf and .dsd share the drawing's base
-				// name, e.g. Frame.dwg gives Frame.dwf and Frame.dsd in DWGPREFIX.
-				dwgName = Path.GetFileNameWithoutExtension(dwgName);
-				// Sets the output filename equal to the DWG name, with .dwf as extension
-				DsdData dsdData = new DsdData();
-				dsdData.SheetType = SheetType.SingleSheet;
-				dsdData.ProjectPath = dwgPrefix; // szOutPath 
-				// DWGPREFIX ends with a path separator, so plain concatenation forms a full path.
-				filename = dsdData.ProjectPath + dwgName + ".dwf"; //szOutFilename
-				dsdData.DestinationName = @filename;
+					// The extension is stripped once, so the .dwf and .dsd share the drawing's base
+					// name, e.g. Frame.dwg gives Frame.dwf and Frame.dsd in DWGPREFIX.
+					dwgName = Path.GetFileNameWithoutExtension(dwgName);
+					// Sets the output filename equal to the DWG name, with .dwf as extension
+					DsdData dsdData = new DsdData();
+					dsdData.SheetType = SheetType.SingleSheet;
+					dsdData.ProjectPath = dwgPrefix; // szOutPath 
+					// DWGPREFIX ends with a path separator, so plain concatenation forms a full path.
+					filename = dsdData.ProjectPath + dwgName + ".dwf"; //szOutFilename
+					dsdData.DestinationName = @filename;
 				
-				// Good options for Navisworks to read in the DWF, but setting that option doesn't
-				// seem to do anything. So instead the DSD is later modified manually.
-				dsdData.Dwf3dOptions.PublishWithMaterials = true;   // suppress "would you like to show developer options?" message in Plot & Publish dialog
-				dsdData.Dwf3dOptions.GroupByXrefHierarchy = true;	// both true is equivalent to single setting in plot & publish dialog: "show in layers (Referenced)"
+					// Good options for Navisworks to read in the DWF, but setting that option doesn't
+					// seem to do anything. So instead the DSD is later modified manually.
+					dsdData.Dwf3dOptions.PublishWithMaterials = true;   // suppress "would you like to show developer options?" message in Plot & Publish dialog
+					dsdData.Dwf3dOptions.GroupByXrefHierarchy = true;	// both true is equivalent to single setting in plot & publish dialog: "show in layers (Referenced)"
 
-				dsdData.SetUnrecognizedData("PwdProtectPublishedDWF", "FALSE"); // no security (=password protect) for the DWF
-				dsdData.SetUnrecognizedData("PromptForPwd", "FALSE");			// interrupt publishing with "export password"?
+					dsdData.SetUnrecognizedData("PwdProtectPublishedDWF", "FALSE"); // no security (=password protect) for the DWF
+					dsdData.SetUnrecognizedData("PromptForPwd", "FALSE");			// interrupt publishing with "export password"?
 				
-				// Additional options that are probably good, in case these options are read in
-				dsdData.NoOfCopies = 1;
-				dsdData.IsHomogeneous = true;
+					// Additional options that are probably good, in case these options are read in
+					dsdData.NoOfCopies = 1;
+					dsdData.IsHomogeneous = true;
 				
-				// Deletes the existing DWF or the program will compile a multi-layout file
-				if (System.IO.File.Exists(dsdData.DestinationName)) {
-					System.IO.File.Delete(dsdData.DestinationName);
+					// Deletes the existing DWF or the program will compile a multi-layout file
+					if (System.IO.File.Exists(dsdData.DestinationName)) {
+						System.IO.File.Delete(dsdData.DestinationName);
+					}
+				
+					dsdData.SetDsdEntryCollection(collDsdEntries);
+				
+					// Converts the DSD to a string and outputs as seperate file
+					// Outputted seperately to ensure it doesn't violate AutoCAD's 255 character limit
+					string dsdFilename = dsdData.ProjectPath + dwgName + ".dsd";
+					dsdData.WriteDsd(dsdFilename);
+				
+					// Beginning of string output method
+					StreamReader objReader = new StreamReader(dsdFilename,System.Text.Encoding.Default);
+					string fileContents = objReader.ReadToEnd();
+					objReader.Close();
+				
+					// These text edits stand in for the 3D options. Has3DDWF=1 makes the output a 3D
+					// DWF, and PromptForDwfName=FALSE keeps publishing from stopping to ask for a
+					// name.
+					fileContents = fileContents.Replace("Has3DDWF=0", "Has3DDWF=1");
+					fileContents = fileContents.Replace("PromptForDwfName=TRUE", "PromptForDwfName=FALSE");
+				
+					StreamWriter objWriter = new StreamWriter(dsdFilename,false,System.Text.Encoding.Default);
+					objWriter.Write(fileContents);
+					objWriter.Close();
+					// End of string output method
+				
+					// Reads in the .dsd file and deletes it so it doesn't clutter the directory
+					dsdData.ReadDsd(dsdFilename);
+					File.Delete(@dsdFilename);
+				
+					// Gets printer
+					using (PlotConfig plotConfig = PlotConfigManager.SetCurrentConfig("DWF6 ePlot.pc3")) {
+						// Publishes the active DWG to DWF
+						Autodesk.AutoCAD.ApplicationServices.Core.
+						Application.Publisher.PublishExecute(dsdData, plotConfig);
+					}
+				
+					// The commit comes after publishing, and the layout was only opened for read.
+					tr.Commit ();
 				}
-				
-				dsdData.SetDsdEntryCollection(collDsdEntries);
-				
-				// Converts the DSD to a string and outputs as seperate file
-				// Outputted seperately to ensure it doesn't violate AutoCAD's 255 character limit
-				string dsdFilename = dsdData.ProjectPath + dwgName + ".dsd";
-				dsdData.WriteDsd(dsdFilename);
-				
-				// Beginning of string output method
-				StreamReader objReader = new StreamReader(dsdFilename,System.Text.Encoding.Default);
-				string fileContents = objReader.ReadToEnd();
-				objReader.Close();
-				
-				// These text edits stand in for the 3D options. Has3DDWF=1 makes the output a 3D
-				// DWF, and PromptForDwfName=FALSE keeps publishing from stopping to ask for a
-				// name.
-				fileContents = fileContents.Replace("Has3DDWF=0", "Has3DDWF=1");
-				fileContents = fileContents.Replace("PromptForDwfName=TRUE", "PromptForDwfName=FALSE");
-				
-				StreamWriter objWriter = new StreamWriter(dsdFilename,false,System.Text.Encoding.Default);
-				objWriter.Write(fileContents);
-				objWriter.Close();
-				// End of string output method
-				
-				// Reads in the .dsd file and deletes it so it doesn't clutter the directory
-				dsdData.ReadDsd(dsdFilename);
-				File.Delete(@dsdFilename);
-				
-				// Gets printer
-				using (PlotConfig plotConfig = PlotConfigManager.SetCurrentConfig("DWF6 ePlot.pc3")) {
-					// Publishes the active DWG to DWF
-					Autodesk.AutoCAD.ApplicationServices.Core.
-					Application.Publisher.PublishExecute(dsdData, plotConfig);
-				}
-				
-				// The commit comes after publishing, and the layout was only opened for read.
-				tr.Commit ();
+			} finally {
+				// Restores BACKGROUNDPLOT value, also when publishing fails
+				Autodesk.AutoCAD.ApplicationServices.Core.Application.SetSystemVariable ("BACKGROUNDPLOT", backgroundPlotFlag);
 			}
-
-			// Restores BACKGROUNDPLOT value
-			Autodesk.AutoCAD.ApplicationServices.Core.Application.SetSystemVariable ("BACKGROUNDPLOT", backgroundPlotFlag);
             
 			// This path may not exist if publishing failed, so the caller checks File.Exists
 			// before using it.

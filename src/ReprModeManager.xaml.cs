@@ -438,7 +438,7 @@ namespace NavisworksExport
             SortListViewAlphabetically();
         }
 
-        void SaveProfileObjects(int ProfileKey)
+        void SaveProfileObjects(int ProfileKey, bool WriteToDatabase = true)
         {
             for (
                 int idx = 0;
@@ -470,7 +470,8 @@ namespace NavisworksExport
             }
             // The whole table is written back, including rows changed earlier for other profiles
             // in this session.
-            AstorCurrentAddIn.Instance.ModifyObjReprMode(ReprModeObjects);
+            if (WriteToDatabase)
+                AstorCurrentAddIn.Instance.ModifyObjReprMode(ReprModeObjects);
         }
 
         /// <summary>
@@ -501,6 +502,9 @@ namespace NavisworksExport
             // An empty name, whether from Cancel or from OK with an empty box, creates no profile.
             if (newName != "")
             {
+                // As on a switch, unsaved edits of the profile shown so far stay in the table.
+                if (isChanged)
+                    SaveProfileObjects(Convert.ToInt32(ProfileSelectionList.SelectedValue), false);
                 int newKey = AstorCurrentAddIn.Instance.AddReprModeProfile(newName);
                 LoadProfiles();
                 // Selecting the new key raises SelectionChanged, which fills the list with
@@ -561,6 +565,10 @@ namespace NavisworksExport
                 // The key is read from the row rather than SelectedValue, with the same value path
                 // the add-in supplied.
                 int ProfileKey = Convert.ToInt32(drv[ProfileSelectionList.SelectedValuePath]);
+                // Unsaved edits of the profile switched away from stay in the table in memory, so
+                // Close can still save them.
+                if (isChanged && e.RemovedItems.Count > 0)
+                    SaveProfileObjects(Convert.ToInt32((e.RemovedItems[0] as DataRowView)[ProfileSelectionList.SelectedValuePath]), false);
                 LoadProfileObjects(ProfileKey);
             }
         }

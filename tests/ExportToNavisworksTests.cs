@@ -39,7 +39,7 @@ public class ExportToNavisworksTests : IDisposable
 	}
 
 	// A viewer that writes the path it was asked to open into the file "opened".
-	string RegisterViewer (bool existing = true)
+	string RegisterViewer (bool existing = true, string placeholder = " \"%1\"")
 	{
 		string program = Path.Combine (folder, "viewer");
 		if (existing) {
@@ -47,7 +47,7 @@ public class ExportToNavisworksTests : IDisposable
 			Process.Start ("chmod", "+x " + program).WaitForExit ();
 		}
 		Registry.SetValue (@"HKEY_CLASSES_ROOT\.nwd", "", "TestNwdViewer");
-		Registry.SetValue (@"HKEY_CLASSES_ROOT\TestNwdViewer\shell\open\command", "", program + " \"%1\"");
+		Registry.SetValue (@"HKEY_CLASSES_ROOT\TestNwdViewer\shell\open\command", "", program + placeholder);
 		return Path.Combine (folder, "opened");
 	}
 
@@ -94,14 +94,15 @@ public class ExportToNavisworksTests : IDisposable
 	}
 
 	[Theory]
-	[InlineData (null, true)]
-	[InlineData (0, false)]
-	public void OpensTheDwfInTheViewerUnlessTheDrawingSaysNot (int? openOption, bool opened)
+	[InlineData (null, true, " \"%1\"")]
+	[InlineData (null, true, " %1")]
+	[InlineData (0, false, " \"%1\"")]
+	public void OpensTheDwfInTheViewerUnlessTheDrawingSaysNot (int? openOption, bool opened, string placeholder)
 	{
 		Document drawing = OpenDrawing ("Frame.dwg");
 		if (openOption != null)
 			drawing.DwgDataDefaults[OpenOption] = openOption.Value;
-		string openedRecord = RegisterViewer ();
+		string openedRecord = RegisterViewer (placeholder: placeholder);
 
 		Assert.Empty (RunExport ());
 
