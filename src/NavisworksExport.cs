@@ -43,10 +43,10 @@ namespace NavisworksExport
 				//no entry found, use default
 				defaultvalue = Convert.ToInt32 (true);
 			}
-			bool ifCreateSmartComponent = Convert.ToBoolean (defaultvalue);
+			bool openInNavisworks = Convert.ToBoolean (defaultvalue);
 			
 			// It should then attempt to open it in Navisworks
-			if (ifCreateSmartComponent && File.Exists (filename)) {
+			if (openInNavisworks && File.Exists (filename)) {
 				startNavisworks (filename);
 			}
 		}
