@@ -625,7 +625,6 @@ namespace NavisworksExport
         {
             if (ProfileSelectionList.SelectedValue != null)
             {
-                string currentSelection = (ProfileSelectionList.SelectedValue).ToString();
                 string text = AstCrtlDb.Instance.readGUI_PRP(0x1D8AD);
                 string caption = AstCrtlDb.Instance.readGUI_PRP(0x1D8AC);
                 MessageBoxResult result = MessageBox.Show(text, caption, MessageBoxButton.YesNo, MessageBoxImage.Question);
