@@ -38,7 +38,7 @@ namespace NavisworksExport
 			Int32 integervalue;
 			// The decision is taken from defaultvalue, passed by ref. A return of -1 means no
 			// entry and sets it back to true, so the viewer opens by default.
-			integervalue = (Int32) DatabaseUtils.getDwgDataDefault ("C0_OpenExportedModelInNavisworks", ref defaultvalue);
+			integervalue = DatabaseUtils.getDwgDataDefault ("C0_OpenExportedModelInNavisworks", ref defaultvalue);
 			if (-1 == integervalue) {
 				//no entry found, use default
 				defaultvalue = Convert.ToInt32 (true);

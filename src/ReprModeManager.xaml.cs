@@ -495,7 +495,7 @@ namespace NavisworksExport
             inputDialog.buttonOK.Content = AstCrtlDb.Instance.readUPS_PRP(21070);
             if (inputDialog.DoModal() == InputDialog.IDOK)
             {
-                newName = inputDialog.InputName.Text.ToString();
+                newName = inputDialog.InputName.Text;
             }
 
 
